@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace Foundation.Spell
+{
+	/// <summary>
+	/// Caches suggestions per word and, when a web service is given, sends unknown words to it from
+	/// a background thread; a null suggestion array marks a word as known-correct.
+	/// </summary>
+	internal class SpellChecker
+	{
+		public event Action<string[]> NewWordsChecked = words => { };
+		private readonly Stack<string> _checkStack = new Stack<string>();
+		private readonly EventWaitHandle _checkEvent = new ManualResetEvent(true);
+		private readonly SortedList<string, string[]> _dictionary = new SortedList<string, string[]>();
+		private static readonly Regex WholeWordRegex =  new Regex(@"\b\w+\b");
+
+		/// <summary>
+		/// A caller-supplied dictionary replaces the internal one and is shared by reference.
+		/// </summary>
+		public SpellChecker(SpellService webService = null, SortedList<string, string[]> dictionary = null)
+		{
+			WebService = webService;
+			ExceptionStack = new Stack<Exception>();
+			_dictionary = dictionary ?? _dictionary;
+			// The worker thread only exists when a service is given, so with no service Check
+			// never queries anything.
+			if (WebService != null)
+				new Thread(Check) { IsBackground = true }.Start();
+			TryUseWebService = true;
+		}
+
+		public Stack<Exception> ExceptionStack { get; private set; }
+		public SpellService WebService { get; private set; }
+		public bool TryUseWebService { get; set; }
+
+		public void SetAssotiatedWords(string word, string[] assotiatedWords)
+		{
+			// Adds the word first so the indexer assignment below always hits an existing key.
+			if (!_dictionary.ContainsKey(word))
+				_dictionary.Add(word, null);
+			_dictionary[word] = assotiatedWords;
+			if (assotiatedWords == null) return;
+			// Each suggestion becomes a key too, and a suggestion already present is replaced by
+			// the stored key string.
+			for (var i = 0; i < assotiatedWords.Length; i++)
+			{
+				var a = assotiatedWords[i];
+				var ia = _dictionary.IndexOfKey(a);
+				if (ia < 0)
+					_dictionary.Add(a, null);
+				else
+					assotiatedWords[i] = _dictionary.Keys[ia];
+			}
+		}
+
+		/// <summary>
+		/// Unknown words are queued as one space-joined string; the result holds only words that
+		/// already have suggestions, one entry per occurrence.
+		/// </summary>
+		public List<SpellAssotiation> Check(string text, out string[] newWords)
+		{
+			var matches = WholeWordRegex.Matches(text).Cast<Match>().ToArray();
+			var items = matches.Select(match => match.Value).Distinct().ToArray();
+			newWords = items.Where(word => !_dictionary.ContainsKey(word)).ToArray();
+			if (WebService != null && newWords.Any() && TryUseWebService)
+			{
+				// Example: "teh", "cat" become "teh cat"; the worker splits it again with the same
+				// regex.
+				var join = newWords.Aggregate((a, b) => a + " " + b);
+				_checkStack.Push(join);
+				_checkEvent.Set();
+			}
+			// Shared by the lambdas below: TryGetValue writes it in Where and the next Select
+			// reads it, which works only because LINQ runs these one element at a time.
+			string[] assotiatedWords = null;
+			var assotiations = matches
+					.Select(wordMatch => new {wordMatch, word = wordMatch.Value})
+					.Where(a => _dictionary.TryGetValue(a.word, out assotiatedWords) && assotiatedWords != null)
+					.Select(a => new SpellAssotiation
+					{
+						Word = a.word,
+						Offset = a.wordMatch.Index,
+						AssotiatedWords = assotiatedWords
+					})
+					.ToList();
+			return assotiations;
+		}
+
+		private void Check()
+		{
+			do
+			{
+				var textForCheck = string.Empty;
+				try
+				{
+					// Resetting before WaitOne makes the thread sleep until Check queues more text
+					// or the event is set again.
+					if (_checkStack.Count == 0 || !TryUseWebService)
+						_checkEvent.Reset();
+					_checkEvent.WaitOne();
+					while (_checkStack.Count > 0)
+					{
+						string text = _checkStack.Pop();
+						var matches = WholeWordRegex.Matches(text).Cast<Match>().ToList();
+						var items = matches.Select(match => match.Value).Distinct().ToList();
+						// Skips words already cached or already in the batch, so a word is sent
+						// once per query.
+						var itemForChecking = items.Where(word => !_dictionary.ContainsKey(word) && !textForCheck.Contains(word)).ToList();
+						if (!itemForChecking.Any()) continue;
+						textForCheck += itemForChecking.Aggregate((a, b) => a + " " + b) + " ";
+						// Batches queued strings until the query reaches the service's minimum
+						// length, leaving the rest queued for the next pass.
+						if (textForCheck.Length >= WebService.MinQueryStringLenght)
+							break;
+					}
+					if (string.IsNullOrWhiteSpace(textForCheck))
+						continue;
+					// Falls back to POST when no GET template exists or the text is too long for a
+					// GET query.
+					var ret = string.IsNullOrEmpty(WebService.Get) || textForCheck.Length > WebService.MaxGetQueryStringLenght
+							? WebHelper.HttpPost(WebService.Url, WebService.ContentType, string.Format(WebService.Post, textForCheck), null)
+							: WebHelper.HttpGet(WebService.Url + "?" + string.Format(WebService.Get, textForCheck));
+					if (string.IsNullOrWhiteSpace(ret)) continue;
+					var xml = XElement.Parse(ret);
+					// Suggestions come from the hint child nodes when a node name is configured,
+					// otherwise from the error element's tab-separated text.
+					var getAssotiatedWords = (!string.IsNullOrEmpty(WebService.HintNode))
+						? ((Func<XElement, string[]>)(e => e.Descendants(WebService.HintNode).Select(n => n.Value).ToArray()))
+						: ((Func<XElement, string[]>)(e => e.Value.Split('\t')));
+					var xmleroors = xml.Descendants(WebService.ErrorNodeName);
+					var assProvider = xmleroors
+							.Select(xmlElement => new {xmlElement, offsetAttribute = xmlElement.Attribute(WebService.OffsetAttributeName)})
+							.Select(a => new {ProviderItem = a, lenghtAttribute = a.xmlElement.Attribute(WebService.LenghtAttributeName)})
+							.Where(a => a.lenghtAttribute != null && a.ProviderItem.offsetAttribute != null && (!WebService.IgnoreEmptyErrors || !string.IsNullOrEmpty(a.ProviderItem.xmlElement.Value)))
+							.Select(a => new {providerItem=a, offset = int.Parse(a.ProviderItem.offsetAttribute.Value)})
+							.Select(a=>new {assItem=a, lenght = int.Parse(a.providerItem.lenghtAttribute.Value)})
+							.Select(a => new SpellAssotiation
+							{
+								Offset = a.assItem.offset,
+								Word = textForCheck.Substring(a.assItem.offset, a.lenght),
+								AssotiatedWords = getAssotiatedWords(a.assItem.providerItem.ProviderItem.xmlElement)
+							})
+							.ToList();
+					// Every sent word is cached, even with no suggestions, so it is never sent
+					// again.
+					var words = textForCheck.Split();
+					foreach (var word in words)
+					{
+						if (!_dictionary.ContainsKey(word))
+							lock (_dictionary)
+								_dictionary.Add(word, null);
+						var spe = assProvider.FirstOrDefault(a => a.Word == word);
+						if (spe != null)
+							lock (_dictionary)
+								SetAssotiatedWords(word, spe.AssotiatedWords);
+					}
+					NewWordsChecked(words);
+					if (WebService.QueryTimeout > 0)
+						Thread.Sleep(WebService.QueryTimeout);
+				}
+				catch (Exception ex)
+				{
+					// The failed batch is requeued and the exception kept for the caller to
+					// inspect.
+					_checkStack.Push(textForCheck);
+					ExceptionStack.Push(ex);
+				}
+			} while (_checkEvent != null);
+		}
+	}
+}
