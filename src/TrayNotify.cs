@@ -124,13 +124,13 @@ namespace Foundation
 			// change.
 			if (byteToRot > 64 && byteToRot < 91) // A-Z
 			{
-				// For example, 'A' (65) gives ((65 - 64 + 13) % 26) + 64 = 78, which is 'N'.
-				return (byte)(((byteToRot - 64 + 13) % 26) + 64);
+				// For example, 'A' (65) gives ((65 - 65 + 13) % 26) + 65 = 78, which is 'N'.
+				return (byte)(((byteToRot - 65 + 13) % 26) + 65);
 			}
 
 			if (byteToRot > 96 && byteToRot < 123) // a-z
 			{
-				return (byte)(((byteToRot - 96 + 13) % 26) + 96);
+				return (byte)(((byteToRot - 97 + 13) % 26) + 97);
 			}
 
 			return byteToRot;

@@ -132,9 +132,10 @@ namespace Foundation.FileAssotiations
 					}
 				}
 
+				// The subkey gets a default value, which Get's Exists asks for.
 				if (info.AlwaysShowExtension)
 				{
-					programIdKey.CreateOrOpenSubKey(AlwaysShowExtensionSubKeyName, true);
+					programIdKey.SetValueByPath(AlwaysShowExtensionSubKeyName, string.Empty, string.Empty);
 				}
 				else if (programIdKey.Exists(AlwaysShowExtensionSubKeyName))
 				{
