@@ -64,7 +64,8 @@ namespace Foundation.ExtensionMethods {
             bool directSearch = true,
             bool matchCase = true,
             bool matchWholeWord = false) {
-            var options = (directSearch ? RegexOptions.None : RegexOptions.RightToLeft);
+            var options = (directSearch ? RegexOptions.None : RegexOptions.RightToLeft)
+                | (matchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
 
             var regex = new Regex(pattern, options);
 
