@@ -703,7 +703,7 @@ namespace Foundation
         /// </summary>
         public static readonly DependencyProperty SaveColumnOrderProperty =
             DependencyProperty.RegisterAttached(
-                "SaveColumnOrderReorder",
+                "SaveColumnOrder",
                 typeof(bool),
                 typeof(GridViewExtensions),
                 new UIPropertyMetadata(false,
