@@ -154,9 +154,18 @@ namespace Foundation
 
                         // The restore waits for Loaded because a header needs an adorner layer
                         // before a glyph can be added. A handler is added on every value change,
-                        // and each one captures its own change arguments.
-                        listView.Loaded += (sender, args) =>
+                        // and each one captures its own change arguments. Once its value has been
+                        // replaced, it removes itself on the next Loaded, so only the newest one
+                        // restores.
+                        RoutedEventHandler restore = null;
+                        listView.Loaded += restore = (sender, args) =>
                         {
+                            if (GetSortDescriptionCollection(listView) != e.NewValue)
+                            {
+                                listView.Loaded -= restore;
+                                return;
+                            }
+
                             // This is a reference comparison: the restore is skipped when the same
                             // object is set again or the value is cleared.
                             if (e.OldValue == e.NewValue || e.NewValue == null)
@@ -205,6 +214,9 @@ namespace Foundation
                                 SortDescription sd = sortDescriptionCollection.First(d => d.PropertyName == propertyName);
                                 ListSortDirection dir = sd.Direction;
 
+                                // The glyph of an earlier load is removed first, so a reload
+                                // never stacks a second one.
+                                header.RemoveSortGlyph();
                                 if (GetShowSortGlyph(listView)) AddSortGlyph(header, dir, dir == ListSortDirection.Ascending
                                         ? GetSortGlyphAscending(listView)
                                         : GetSortGlyphDescending(listView));
@@ -725,17 +737,29 @@ namespace Foundation
 
                         if (!isOldValue && isNewValue)
                         {
-                            // Column setup runs on Loaded; if the View is not a GridView by then,
-                            // nothing is set up.
-                            listView.Loaded += (sender, args) =>
+                            // Column setup runs on the first Loaded after enabling, and the
+                            // handler removes itself, so a reload adds nothing. If the View is not a
+                            // GridView by then, or the setting is off again, nothing is set up.
+                            RoutedEventHandler setup = null;
+                            listView.Loaded += setup = (sender, args) =>
                             {
+                                listView.Loaded -= setup;
                                 GridView gridView = listView.View as GridView;
-                                if (gridView == null) return;
+                                if (gridView == null || !listView.GetSaveColumnOrder()) return;
 
                                 // Lets map MaxWidth/MinWidth from LayoutUpdated event and
                                 // fix problems when set Width + Min/MaxWidth
-                                listView.LayoutUpdated += (sender1, eventArgs) =>
+                                EventHandler clamp = null;
+                                listView.LayoutUpdated += clamp = (sender1, eventArgs) =>
                                     {
+                                        // Released on the first layout pass after the setting
+                                        // is turned off.
+                                        if (!listView.GetSaveColumnOrder())
+                                        {
+                                            listView.LayoutUpdated -= clamp;
+                                            return;
+                                        }
+
                                         // Clamping runs on every layout pass. A bound of -1, the
                                         // default, means no limit. Max is applied before min, so
                                         // if min exceeds max the min wins: width 100 with min 50
@@ -766,20 +790,23 @@ namespace Foundation
                                     if (!column.GetIsVisible()) gridView.Columns.Remove(column);
                                 }
 
-                                var cols = gridView.Columns.ToList();
+                                // The columns are put in the order of their Index, which may be
+                                // bound to a saved order, and then numbered from 0. OrderBy is
+                                // stable, so columns with the same Index, such as the default -1,
+                                // keep their order.
+                                var cols = gridView.Columns.OrderBy(c => c.GetIndex()).ToList();
                                 for (int i = 0; i < cols.Count; i++)
                                 {
                                     cols[i].SetIndex(i);
                                 }
-
-                                cols.Sort((x, y) => x.GetIndex() - y.GetIndex());
 
                                 gridView.Columns.Clear();
                                 gridView.Columns.AddRange(cols);
 
                                 // Subscribed last, so from here on every add, remove or move,
                                 // including a header dragged to a new place, renumbers the
-                                // columns.
+                                // columns. Removed first, so it is never subscribed twice.
+                                gridView.Columns.CollectionChanged -= ColumnsOnCollectionChanged;
                                 gridView.Columns.CollectionChanged += ColumnsOnCollectionChanged;
                             };
                         }

@@ -43,10 +43,9 @@ namespace Foundation.ExtensionMethods
             if (source == null)
                 return source;
 
-            // Properties are read from the runtime type, but the clone is created as TItem, so
-            // when TItem is a base type, properties that exist only on the derived type are not
-            // present on the clone.
-            var type = source.GetType();
+            // Properties are read from TItem, the type the clone is created as, so when TItem is
+            // a base type, properties that exist only on the derived type are skipped.
+            var type = typeof(TItem);
             var clone = Activator.CreateInstance<TItem>();
 
             type
@@ -193,7 +192,7 @@ namespace Foundation.ExtensionMethods
         /// <summary>
         /// maxLevel limits recursion depth. With the default 0, only direct properties are
         /// compared, because nested objects are reached at level -1 and then count as equal.
-        /// Collections always count as equal.
+        /// Collections other than strings always count as equal.
         /// </summary>
         public static bool EqualsByProperties(this object x, object o, int maxLevel = 0, string[] ignoredProperties = null)
         {
@@ -204,9 +203,9 @@ namespace Foundation.ExtensionMethods
             if (x == null || o == null)
                 return false;
 
-            // Boxed value types that failed Equals above are unequal; their properties are never
-            // inspected.
-            if (x is ValueType && o is ValueType)
+            // Boxed value types and strings that failed Equals above are unequal; their properties
+            // are never inspected.
+            if (x is ValueType && o is ValueType || x is string || o is string)
                 return Equals(x, o);
 
             //Если внутри сравниваемых объектов есть коллекция, то мы рассмативать объекты не будем, 

@@ -18,6 +18,11 @@ namespace Foundation.Tests
 			public Item Child { get; set; }
 		}
 
+		public class DerivedItem : Item
+		{
+			public string Extra { get; set; }
+		}
+
 		private class Disposable : IDisposable
 		{
 			public bool Disposed { get; private set; }
@@ -36,6 +41,9 @@ namespace Foundation.Tests
 			Assert.Equal("default", clone.Note);
 			Assert.Equal(3, clone.Count);
 			Assert.Same(child, clone.Child);
+
+			Item derived = new DerivedItem { Count = 4, Extra = "extra" };
+			Assert.Equal(4, derived.Clone().Count);
 		}
 
 		[Fact]
@@ -44,6 +52,8 @@ namespace Foundation.Tests
 			Assert.True(((object)null).EqualsByProperties(null));
 			Assert.False(new Item().EqualsByProperties(null));
 			Assert.False(1.EqualsByProperties(2));
+			Assert.False("a".EqualsByProperties("b"));
+			Assert.False(new Item { Note = "a" }.EqualsByProperties(new Item { Note = "b" }));
 
 			var x = new Item { Count = 1, Child = new Item { Count = 2 } };
 			Assert.True(x.EqualsByProperties(new Item { Count = 1, Child = new Item { Count = 2 } }, 1));
