@@ -80,11 +80,14 @@ namespace Foundation.FileAssotiations
 				PerceivedType = Registry.ClassesRoot.GetValueByPath(extension, PerceivedTypeSubKeyName) as string
 			};
 
-			var openWithListSubKey = Registry.ClassesRoot.CreateOrOpenSubKey(extension, false).OpenSubKey(OpenWithListSubKeyName);
-			if (openWithListSubKey != null)
+			using (var extensionKey = Registry.ClassesRoot.CreateOrOpenSubKey(extension, false))
+			using (var openWithListSubKey = extensionKey.OpenSubKey(OpenWithListSubKeyName))
 			{
-				// Each program in OpenWithList is stored as a subkey name, not as a value.
-				extensionInfo.OpenWithList = openWithListSubKey.GetSubKeyNames();
+				if (openWithListSubKey != null)
+				{
+					// Each program in OpenWithList is stored as a subkey name, not as a value.
+					extensionInfo.OpenWithList = openWithListSubKey.GetSubKeyNames();
+				}
 			}
 
 			// This is the default value of the PersistentHandler subkey. Any present value must be
@@ -104,9 +107,12 @@ namespace Foundation.FileAssotiations
 
 				// The list is removed and recreated, so afterwards it holds exactly
 				// info.OpenWithList. A null list leaves it empty.
-				if (extensionKey.OpenSubKey(OpenWithListSubKeyName) != null)
+				using (var openWithListKey = extensionKey.OpenSubKey(OpenWithListSubKeyName))
 				{
-					extensionKey.DeleteSubKeyTree(OpenWithListSubKeyName);
+					if (openWithListKey != null)
+					{
+						extensionKey.DeleteSubKeyTree(OpenWithListSubKeyName);
+					}
 				}
 
 				using (var openWithListKey = extensionKey.CreateOrOpenSubKey(OpenWithListSubKeyName))

@@ -14,7 +14,7 @@ namespace Foundation.FileAssotiations
 		/// Every name here is read and written under the ProgID key itself.
 		/// </summary>
 		private const string AlwaysShowExtensionSubKeyName = "AlwaysShowExt";
-		private const string DefaultIconValueName = "DefaultIcon";
+		private const string DefaultIconSubKeyName = "DefaultIcon";
 		private const string EditFlagsValueName = "EditFlags";
 		private const string ShellSubKeyName = "shell";
 
@@ -80,15 +80,19 @@ namespace Foundation.FileAssotiations
 				ProgramId = programId,
 				AlwaysShowExtension = Registry.ClassesRoot.Exists(string.Format(@"{0}\{1}", programId, AlwaysShowExtensionSubKeyName)),
 				Description = Registry.ClassesRoot.GetValueByPath(programId) as string,
-				DefaultIcon = ProgramIcon.Parse(Registry.ClassesRoot.GetValueByPath(programId, DefaultIconValueName) as string)
+				DefaultIcon = ProgramIcon.Parse(Registry.ClassesRoot.GetValueByPath(string.Format(@"{0}\{1}", programId, DefaultIconSubKeyName)) as string)
 			};
 
-			// Set stores the enum through SetValue, which writes its ToString text. That text
-			// parses back here. A non-string value, such as a DWORD, leaves the default flags.
-			var editFlags = Registry.ClassesRoot.GetValueByPath(programId, EditFlagsValueName) as string;
+			// Set stores the flags as a DWORD, as the shell reads them. Flag names as text parse
+			// too; any other value leaves the default flags.
+			var editFlags = Registry.ClassesRoot.GetValueByPath(programId, EditFlagsValueName);
 
 			EditFlags parsedEditFlags;
-			if (editFlags != null && Enum.TryParse(editFlags, out parsedEditFlags))
+			if (editFlags is int)
+			{
+				programInfo.EditFlags = (EditFlags)(int)editFlags;
+			}
+			else if (editFlags is string && Enum.TryParse((string)editFlags, out parsedEditFlags))
 			{
 				programInfo.EditFlags = parsedEditFlags;
 			}
@@ -148,8 +152,8 @@ namespace Foundation.FileAssotiations
 			}
 
 			// DefaultIcon must not be null.
-			Registry.ClassesRoot.SetValueByPath(info.ProgramId, DefaultIconValueName, info.DefaultIcon.ToString());
-			Registry.ClassesRoot.SetValueByPath(info.ProgramId, EditFlagsValueName, info.EditFlags);
+			Registry.ClassesRoot.SetValueByPath(string.Format(@"{0}\{1}", info.ProgramId, DefaultIconSubKeyName), string.Empty, info.DefaultIcon.ToString());
+			Registry.ClassesRoot.SetValueByPath(info.ProgramId, EditFlagsValueName, (int)info.EditFlags);
 
 			ShellNotification.NotifyOfChange();
 		}

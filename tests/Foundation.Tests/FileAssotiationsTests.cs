@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Foundation.ExtensionMethods;
 using Foundation.FileAssotiations;
 using Microsoft.Win32;
 using Xunit;
@@ -64,6 +65,9 @@ namespace Foundation.Tests
 				info.EditFlags = EditFlags.Show | EditFlags.NoEdit | EditFlags.AlwaysShowExtension;
 				info.AlwaysShowExtension = true;
 				ProgramInfo.Set(info);
+				// Where and how the shell reads them: the icon in the DefaultIcon subkey, the flags as a DWORD.
+				Assert.Equal("app.exe,-2", Registry.ClassesRoot.GetValueByPath(programId + @"\DefaultIcon"));
+				Assert.Equal((int)info.EditFlags, Registry.ClassesRoot.GetValueByPath(programId, "EditFlags"));
 
 				var read = ProgramInfo.Get(programId);
 				Assert.Equal("Test file", read.Description);
