@@ -30,12 +30,16 @@ namespace Foundation
 		/// </summary>
 		static readonly Dictionary<string, KeyValuePair<object, Type>> Items = new Dictionary<string, KeyValuePair<object, Type>>();
 		static readonly EventWaitHandle Event = new ManualResetEvent(true);
+		/// <summary>
+		/// A background thread while nothing is pending, so that it keeps the process alive only
+		/// until the pending saves are written.
+		/// </summary>
+		static readonly Thread Worker = new Thread(SerializeThreadBody) { IsBackground = true };
 
 		static Serializer()
 		{
-			// Started once per process when the class is first used; it is not a background
-			// thread.
-			new Thread(SerializeThreadBody).Start();
+			// Started once per process when the class is first used.
+			Worker.Start();
 		}
 
 		static void SerializeThreadBody()
@@ -43,16 +47,32 @@ namespace Foundation
 			do
 			{
 				// Sleeps when nothing is pending; Event.Set in SerializeDataContractAsync wakes
-				// it.
-				if (Items.Count == 0)
-					Event.Reset();
+				// it. Both lock Items, so a save queued between the check and the reset is not
+				// missed.
+				lock (Items)
+					if (Items.Count == 0)
+					{
+						Event.Reset();
+						Worker.IsBackground = true;
+					}
 				Event.WaitOne();
-				var item = Items.First();
-				Items.Remove(item.Key);
+				KeyValuePair<string, KeyValuePair<object, Type>> item;
+				lock (Items)
+				{
+					item = Items.First();
+					Items.Remove(item.Key);
+				}
 				var key = item.Key;
 				var obj = item.Value.Key;
 				var type = item.Value.Value;
-				SerializeDataContract(obj, type, key);
+				// A save that fails is dropped, and the worker goes on with the others.
+				try
+				{
+					SerializeDataContract(obj, type, key);
+				}
+				catch (Exception)
+				{
+				}
 			} while (Event != null);
 		}
 
@@ -64,8 +84,11 @@ namespace Foundation
 		{
 			file = file ?? FileNameProvider.GetFileNameForSerialization(item, JsonExtension);
 			lock (Items)
+			{
 				Items.Add(file, new KeyValuePair<object, Type>(item, typeof(TItem)));
-			Event.Set();
+				Worker.IsBackground = false;
+				Event.Set();
+			}
 		}
 
 		/// <summary>
