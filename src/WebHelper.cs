@@ -10,10 +10,13 @@ namespace Foundation {
                 req.Proxy = new WebProxy(proxy);
             // GetResponse throws WebException on an error status, so null comes back only for a
             // null stream.
-            var resp = req.GetResponse().GetResponseStream();
-            if (resp != null) 
-                return new StreamReader(resp).ReadToEnd().Trim();
-            return null;
+            using (var response = req.GetResponse()) {
+                var resp = response.GetResponseStream();
+                if (resp != null)
+                    using (var reader = new StreamReader(resp))
+                        return reader.ReadToEnd().Trim();
+                return null;
+            }
         }
 
         public static string HttpPost(string uri, string contentType, byte[] data, string proxy = null) {
@@ -24,13 +27,15 @@ namespace Foundation {
             req.Method = "POST";
             // ContentLength must be set before GetRequestStream and must equal the bytes written.
             req.ContentLength = data.Length;
-            var reqStream = req.GetRequestStream();
-            reqStream.Write(data, 0, data.Length);
-            reqStream.Close();
-            var resp = req.GetResponse().GetResponseStream();
-            if (resp != null) 
-                return new StreamReader(resp).ReadToEnd().Trim();
-            return null;
+            using (var reqStream = req.GetRequestStream())
+                reqStream.Write(data, 0, data.Length);
+            using (var response = req.GetResponse()) {
+                var resp = response.GetResponseStream();
+                if (resp != null)
+                    using (var reader = new StreamReader(resp))
+                        return reader.ReadToEnd().Trim();
+                return null;
+            }
         }
 
         public static string HttpPost(string uri, string contentType, string parameters, string proxy = null) {

@@ -66,19 +66,28 @@ namespace Foundation.Spell
 		{
 			var matches = WholeWordRegex.Matches(text).Cast<Match>().ToArray();
 			var items = matches.Select(match => match.Value).Distinct().ToArray();
-			newWords = items.Where(word => !_dictionary.ContainsKey(word)).ToArray();
+			// The worker writes the dictionary under its lock, so it is read under it too.
+			lock (_dictionary)
+				newWords = items.Where(word => !_dictionary.ContainsKey(word)).ToArray();
 			if (WebService != null && newWords.Any() && TryUseWebService)
 			{
 				// Example: "teh", "cat" become "teh cat"; the worker splits it again with the same
 				// regex.
 				var join = newWords.Aggregate((a, b) => a + " " + b);
-				_checkStack.Push(join);
-				_checkEvent.Set();
+				// Pushed and signalled under the lock of the worker's check and reset, so the
+				// text is not missed.
+				lock (_checkStack)
+				{
+					_checkStack.Push(join);
+					_checkEvent.Set();
+				}
 			}
 			// Shared by the lambdas below: TryGetValue writes it in Where and the next Select
 			// reads it, which works only because LINQ runs these one element at a time.
 			string[] assotiatedWords = null;
-			var assotiations = matches
+			List<SpellAssotiation> assotiations;
+			lock (_dictionary)
+				assotiations = matches
 					.Select(wordMatch => new {wordMatch, word = wordMatch.Value})
 					.Where(a => _dictionary.TryGetValue(a.word, out assotiatedWords) && assotiatedWords != null)
 					.Select(a => new SpellAssotiation
@@ -100,17 +109,22 @@ namespace Foundation.Spell
 				{
 					// Resetting before WaitOne makes the thread sleep until Check queues more text
 					// or the event is set again.
-					if (_checkStack.Count == 0 || !TryUseWebService)
-						_checkEvent.Reset();
+					lock (_checkStack)
+						if (_checkStack.Count == 0 || !TryUseWebService)
+							_checkEvent.Reset();
 					_checkEvent.WaitOne();
 					while (_checkStack.Count > 0)
 					{
-						string text = _checkStack.Pop();
+						string text;
+						lock (_checkStack)
+							text = _checkStack.Pop();
 						var matches = WholeWordRegex.Matches(text).Cast<Match>().ToList();
 						var items = matches.Select(match => match.Value).Distinct().ToList();
 						// Skips words already cached or already in the batch, so a word is sent
 						// once per query.
-						var itemForChecking = items.Where(word => !_dictionary.ContainsKey(word) && !textForCheck.Contains(word)).ToList();
+						List<string> itemForChecking;
+						lock (_dictionary)
+							itemForChecking = items.Where(word => !_dictionary.ContainsKey(word) && !textForCheck.Split().Contains(word)).ToList();
 						if (!itemForChecking.Any()) continue;
 						textForCheck += itemForChecking.Aggregate((a, b) => a + " " + b) + " ";
 						// Batches queued strings until the query reaches the service's minimum
@@ -148,11 +162,11 @@ namespace Foundation.Spell
 							.ToList();
 					// Every sent word is cached, even with no suggestions, so it is never sent
 					// again.
-					var words = textForCheck.Split();
+					var words = textForCheck.TrimEnd().Split();
 					foreach (var word in words)
 					{
-						if (!_dictionary.ContainsKey(word))
-							lock (_dictionary)
+						lock (_dictionary)
+							if (!_dictionary.ContainsKey(word))
 								_dictionary.Add(word, null);
 						var spe = assProvider.FirstOrDefault(a => a.Word == word);
 						if (spe != null)
@@ -166,9 +180,15 @@ namespace Foundation.Spell
 				catch (Exception ex)
 				{
 					// The failed batch is requeued and the exception kept for the caller to
-					// inspect.
-					_checkStack.Push(textForCheck);
-					ExceptionStack.Push(ex);
+					// inspect. The worker then waits for the next Check, so a failing service is
+					// asked once a check rather than over and over.
+					lock (_checkStack)
+					{
+						_checkStack.Push(textForCheck);
+						_checkEvent.Reset();
+					}
+					lock (ExceptionStack)
+						ExceptionStack.Push(ex);
 				}
 			} while (_checkEvent != null);
 		}

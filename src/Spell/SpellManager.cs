@@ -102,7 +102,8 @@ namespace Foundation.Spell
 			if (_checker.ExceptionStack.Count >= 7)
 			{
 				_checker.TryUseWebService = false;
-				_checker.ExceptionStack.Clear();
+				lock (_checker.ExceptionStack)
+					_checker.ExceptionStack.Clear();
 
 				new Thread(() =>
 						{
@@ -132,7 +133,8 @@ namespace Foundation.Spell
 		{
 			// A null value marks a word known to be right, as loaded from a line without
 			// suggestions.
-			return _dictionary.Where(p => p.Value == null).Select(p => p.Key).ToList();
+			lock (_dictionary)
+				return _dictionary.Where(p => p.Value == null).Select(p => p.Key).ToList();
 		}
 
 		public void SetAssotiations(string word, string[] assotiations)
@@ -145,7 +147,8 @@ namespace Foundation.Spell
 
 		public bool TryGetAssotiations(string word, out string[] assotiations)
 		{
-			return _dictionary.TryGetValue(word, out assotiations);
+			lock (_dictionary)
+				return _dictionary.TryGetValue(word, out assotiations);
 		}
 
 		public void SaveDictionary(string fileName)

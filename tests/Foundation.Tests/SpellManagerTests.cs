@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Foundation.Spell;
 using Xunit;
@@ -45,6 +47,39 @@ namespace Foundation.Tests
 			Assert.Equal("brwon", misspelled.Word);
 			Assert.Equal(10, misspelled.Offset);
 			Assert.Contains("brown", misspelled.AssotiatedWords);
+		}
+
+		[Fact]
+		public void AsksAServiceThatAnswersBadXmlAgainOnlyOnTheNextCheck()
+		{
+			var port = new TcpListener(IPAddress.Loopback, 0);
+			port.Start();
+			var url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+			port.Stop();
+			var listener = new HttpListener();
+			listener.Prefixes.Add(url);
+			listener.Start();
+			var requests = 0;
+			new Thread(() =>
+			{
+				while (true)
+					using (var response = listener.GetContext().Response)
+					{
+						Interlocked.Increment(ref requests);
+						var body = System.Text.Encoding.UTF8.GetBytes("<SpellResult>");
+						response.OutputStream.Write(body, 0, body.Length);
+					}
+			}) { IsBackground = true }.Start();
+
+			var service = Service(1000);
+			service.Url = url;
+			var manager = new SpellManager(service);
+			manager.Check("brwon");
+			Assert.True(SpinWait.SpinUntil(() => requests > 0, TimeSpan.FromSeconds(30)));
+			Thread.Sleep(500);
+			Assert.Equal(1, requests);
+			manager.Check("brwon");
+			Assert.True(SpinWait.SpinUntil(() => requests > 1, TimeSpan.FromSeconds(30)));
 		}
 
 		[Fact]
