@@ -133,8 +133,8 @@ namespace Foundation.ExtensionMethods
 
             // Children of the logical root are walked through the visual tree, so only the top
             // level follows logical children.
-            foreach (var child in item.GetLogicalChildren().Where(child => child is FrameworkElement))
-                UpdateBindingTargetsByVisualTree((FrameworkElement)child);
+            foreach (var child in item.GetLogicalChildren().OfType<FrameworkElement>())
+                UpdateBindingTargetsByVisualTree(child);
         }
 
         /// <summary>
@@ -145,8 +145,8 @@ namespace Foundation.ExtensionMethods
         {
             UpdateBindingTargets(item);
 
-            foreach (var child in item.GetVisualChildren().Where(child => child is FrameworkElement))
-                UpdateBindingTargetsByVisualTree((FrameworkElement)child);
+            foreach (var child in item.GetVisualChildren().OfType<FrameworkElement>())
+                UpdateBindingTargetsByVisualTree(child);
         }
 
         /// <summary>
@@ -172,18 +172,18 @@ namespace Foundation.ExtensionMethods
                 var property = (DependencyProperty)field.GetValue(null); //Получаем свойство зависимости
                 //Получаем все BindingExpression, все привязки данного свойства
 
-                var bindings = item.GetBindingExpression(property);
+                var binding = item.GetBindingExpression(property);
                 // A property has at most one kind of binding expression, so at most one of these
                 // three is non-null.
-                var multiBindings = BindingOperations.GetMultiBindingExpression(item, property);
+                var multiBinding = BindingOperations.GetMultiBindingExpression(item, property);
                 var priorityBinding = BindingOperations.GetPriorityBindingExpression(item, property);
 
 
                 //Обновляем все привязки входящие в перечисление
-                if (bindings != null)
-                    bindings.UpdateTarget();
-                if (multiBindings != null)
-                    multiBindings.UpdateTarget();
+                if (binding != null)
+                    binding.UpdateTarget();
+                if (multiBinding != null)
+                    multiBinding.UpdateTarget();
                 if (priorityBinding != null)
                     priorityBinding.UpdateTarget();
             }
@@ -214,14 +214,14 @@ namespace Foundation.ExtensionMethods
                 return true;
 
             //Получаем все свойства, принадлежащие сравниваемому объекту
-            var properies = x.GetType().GetProperties().ToList();
+            var properties = x.GetType().GetProperties().ToList();
 
             //Если переданы не пустые ignoredProperties, то мы игнорируем данные свойства
             if (ignoredProperties != null)
-                properies = properies.Where(p => !ignoredProperties.Contains(p.Name)).ToList();
+                properties = properties.Where(p => !ignoredProperties.Contains(p.Name)).ToList();
 
             //Если мы учитываете все свойства, то мы проходим по всем свойствам и сравниваем на эквивалентность
-            return properies.All(p =>
+            return properties.All(p =>
                                  GetValue(p, x).EqualsByProperties(
                                      GetValue(p, o), maxLevel - 1, ignoredProperties));
         }
@@ -244,8 +244,7 @@ namespace Foundation.ExtensionMethods
             foreach (var curProp in path.Split('.'))
             {
                 var prop = obj.GetType().GetProperty(curProp);
-                var value = GetValue(prop, obj);
-                obj = value;
+                obj = GetValue(prop, obj);
             }
             return obj;
         }
