@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
+using Foundation.ExtensionMethods;
 
 namespace Foundation.Spell
 {
@@ -17,7 +18,6 @@ namespace Foundation.Spell
 		private readonly Stack<string> _checkStack = new Stack<string>();
 		private readonly EventWaitHandle _checkEvent = new ManualResetEvent(true);
 		private readonly SortedList<string, string[]> _dictionary = new SortedList<string, string[]>();
-		private static readonly Regex WholeWordRegex =  new Regex(@"\b\w+\b");
 
 		/// <summary>
 		/// A caller-supplied dictionary replaces the internal one and is shared by reference.
@@ -64,7 +64,7 @@ namespace Foundation.Spell
 		/// </summary>
 		public List<SpellAssotiation> Check(string text, out string[] newWords)
 		{
-			var matches = WholeWordRegex.Matches(text).Cast<Match>().ToArray();
+			var matches = StringExtensions.WholeWordRegex.Matches(text).Cast<Match>().ToArray();
 			var items = matches.Select(match => match.Value).Distinct().ToArray();
 			// The worker writes the dictionary under its lock, so it is read under it too.
 			lock (_dictionary)
@@ -88,12 +88,11 @@ namespace Foundation.Spell
 			List<SpellAssotiation> assotiations;
 			lock (_dictionary)
 				assotiations = matches
-					.Select(wordMatch => new {wordMatch, word = wordMatch.Value})
-					.Where(a => _dictionary.TryGetValue(a.word, out assotiatedWords) && assotiatedWords != null)
-					.Select(a => new SpellAssotiation
+					.Where(wordMatch => _dictionary.TryGetValue(wordMatch.Value, out assotiatedWords) && assotiatedWords != null)
+					.Select(wordMatch => new SpellAssotiation
 					{
-						Word = a.word,
-						Offset = a.wordMatch.Index,
+						Word = wordMatch.Value,
+						Offset = wordMatch.Index,
 						AssotiatedWords = assotiatedWords
 					})
 					.ToList();
@@ -118,15 +117,15 @@ namespace Foundation.Spell
 						string text;
 						lock (_checkStack)
 							text = _checkStack.Pop();
-						var matches = WholeWordRegex.Matches(text).Cast<Match>().ToList();
+						var matches = StringExtensions.WholeWordRegex.Matches(text).Cast<Match>().ToList();
 						var items = matches.Select(match => match.Value).Distinct().ToList();
 						// Skips words already cached or already in the batch, so a word is sent
 						// once per query.
-						List<string> itemForChecking;
+						List<string> itemsForChecking;
 						lock (_dictionary)
-							itemForChecking = items.Where(word => !_dictionary.ContainsKey(word) && !textForCheck.Split().Contains(word)).ToList();
-						if (!itemForChecking.Any()) continue;
-						textForCheck += itemForChecking.Aggregate((a, b) => a + " " + b) + " ";
+							itemsForChecking = items.Where(word => !_dictionary.ContainsKey(word) && !textForCheck.Split().Contains(word)).ToList();
+						if (!itemsForChecking.Any()) continue;
+						textForCheck += itemsForChecking.Aggregate((a, b) => a + " " + b) + " ";
 						// Batches queued strings until the query reaches the service's minimum
 						// length, leaving the rest queued for the next pass.
 						if (textForCheck.Length >= WebService.MinQueryStringLenght)
@@ -146,18 +145,16 @@ namespace Foundation.Spell
 					var getAssotiatedWords = (!string.IsNullOrEmpty(WebService.HintNode))
 						? ((Func<XElement, string[]>)(e => e.Descendants(WebService.HintNode).Select(n => n.Value).ToArray()))
 						: ((Func<XElement, string[]>)(e => e.Value.Split('\t')));
-					var xmleroors = xml.Descendants(WebService.ErrorNodeName);
-					var assProvider = xmleroors
-							.Select(xmlElement => new {xmlElement, offsetAttribute = xmlElement.Attribute(WebService.OffsetAttributeName)})
-							.Select(a => new {ProviderItem = a, lenghtAttribute = a.xmlElement.Attribute(WebService.LenghtAttributeName)})
-							.Where(a => a.lenghtAttribute != null && a.ProviderItem.offsetAttribute != null && (!WebService.IgnoreEmptyErrors || !string.IsNullOrEmpty(a.ProviderItem.xmlElement.Value)))
-							.Select(a => new {providerItem=a, offset = int.Parse(a.ProviderItem.offsetAttribute.Value)})
-							.Select(a=>new {assItem=a, lenght = int.Parse(a.providerItem.lenghtAttribute.Value)})
+					var xmlErrors = xml.Descendants(WebService.ErrorNodeName);
+					var serviceAssotiations = xmlErrors
+							.Select(xmlElement => new {xmlElement, offsetAttribute = xmlElement.Attribute(WebService.OffsetAttributeName), lengthAttribute = xmlElement.Attribute(WebService.LenghtAttributeName)})
+							.Where(a => a.lengthAttribute != null && a.offsetAttribute != null && (!WebService.IgnoreEmptyErrors || !string.IsNullOrEmpty(a.xmlElement.Value)))
+							.Select(a => new {a.xmlElement, offset = int.Parse(a.offsetAttribute.Value), length = int.Parse(a.lengthAttribute.Value)})
 							.Select(a => new SpellAssotiation
 							{
-								Offset = a.assItem.offset,
-								Word = textForCheck.Substring(a.assItem.offset, a.lenght),
-								AssotiatedWords = getAssotiatedWords(a.assItem.providerItem.ProviderItem.xmlElement)
+								Offset = a.offset,
+								Word = textForCheck.Substring(a.offset, a.length),
+								AssotiatedWords = getAssotiatedWords(a.xmlElement)
 							})
 							.ToList();
 					// Every sent word is cached, even with no suggestions, so it is never sent
@@ -168,10 +165,10 @@ namespace Foundation.Spell
 						lock (_dictionary)
 							if (!_dictionary.ContainsKey(word))
 								_dictionary.Add(word, null);
-						var spe = assProvider.FirstOrDefault(a => a.Word == word);
-						if (spe != null)
+						var assotiation = serviceAssotiations.FirstOrDefault(a => a.Word == word);
+						if (assotiation != null)
 							lock (_dictionary)
-								SetAssotiatedWords(word, spe.AssotiatedWords);
+								SetAssotiatedWords(word, assotiation.AssotiatedWords);
 					}
 					NewWordsChecked(words);
 					if (WebService.QueryTimeout > 0)
