@@ -107,8 +107,7 @@ namespace Foundation.FileAssotiations
 				// Each subkey of "shell" is one verb. Its command is the default value of
 				// "verb\command", or null when that is missing.
 				programInfo.Verbs =
-					verbSubKeys.Select(verbSubKey => new { verbSubKey, command = shellSubKey.GetValueByPath(verbSubKey + "\\command") as string })
-					.Select(a => new ProgramVerb(a.verbSubKey, a.command)).ToList();
+					verbSubKeys.Select(verbSubKey => new ProgramVerb(verbSubKey, shellSubKey.GetValueByPath(verbSubKey + "\\command") as string)).ToList();
 			}
 			return programInfo;
 		}
