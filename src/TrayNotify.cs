@@ -90,27 +90,26 @@ namespace Foundation
 				var dataString = Encoding.Unicode.GetString(data);
 
 				// look for program executable
-				var pathindex = dataString.IndexOf(executablePath, StringComparison.Ordinal);
-				if (pathindex < 0)
+				var pathIndex = dataString.IndexOf(executablePath, StringComparison.Ordinal);
+				if (pathIndex < 0)
 				{
 					return TrayNotifyLevel.OnlyShowNotifications;
 				}
 
-				var bits = dataString.ToCharArray();
+				var chars = dataString.ToCharArray();
 
 				if (set)
 				{
 					// The decoded text must reach at least 264 chars past the match, or indexing
 					// throws.
-					bits[pathindex + 264] = (char)level;
+					chars[pathIndex + 264] = (char)level;
 					// The whole buffer is encoded again with Rot13 before it is written back.
-					data = Encoding.Unicode.GetBytes(bits).Select(Rot13).ToArray();
+					data = Encoding.Unicode.GetBytes(chars).Select(Rot13).ToArray();
 					regKey.SetValue(TrayNotifyValueName, data);
 				}
 
 				// return what ever we found (or set)
-				var numeric = bits[pathindex + 264];
-				return (TrayNotifyLevel)numeric;
+				return (TrayNotifyLevel)chars[pathIndex + 264];
 			}
 		}
 
