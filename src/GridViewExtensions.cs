@@ -174,17 +174,17 @@ namespace Foundation
                             // The value must be enumerable; a Dictionary<string, string> of
                             // property name to direction name works. Elements of any other type
                             // are skipped.
-                            var sdp = (e.NewValue as IEnumerable).OfType<KeyValuePair<string, string>>().ToList();
+                            var sortPairs = (e.NewValue as IEnumerable).OfType<KeyValuePair<string, string>>().ToList();
 
                             // Cleared first so the stored list replaces the view's sort rather
                             // than adding to it.
                             listView.Items.SortDescriptions.Clear();
-                            listView.Items.SortDescriptions.AddRange(sdp.Select(i =>
+                            listView.Items.SortDescriptions.AddRange(sortPairs.Select(i =>
                             {
                                 // Enum.Parse is case-sensitive and throws on any name other than
                                 // "Ascending" or "Descending".
-                                var dirType = (ListSortDirection)Enum.Parse(typeof(ListSortDirection), i.Value);
-                                return new SortDescription(i.Key, dirType);
+                                var direction = (ListSortDirection)Enum.Parse(typeof(ListSortDirection), i.Value);
+                                return new SortDescription(i.Key, direction);
                             }));
 
                             // Ensures the property holds a dictionary rather than null at this
@@ -538,7 +538,7 @@ namespace Foundation
             {
                 foreach (GridViewColumn c in gridView.Columns)
                 {
-                    var header = (c.Header as GridViewColumnHeader);
+                    var header = c.Header as GridViewColumnHeader;
                     if (header == null) continue;
 
                     string name = GetPropertyName(c);
@@ -591,7 +591,7 @@ namespace Foundation
                     // header never carries two glyphs and headers that left the sort lose theirs.
                     foreach (GridViewColumn c in gridView.Columns)
                     {
-                        var header = (c.Header as GridViewColumnHeader);
+                        var header = c.Header as GridViewColumnHeader;
                         if (header == null) continue;
 
                         header.RemoveSortGlyph();
